@@ -111,9 +111,10 @@ public class PluginTests : IDisposable
 
     static BaseReport Open(Type report)
     {
+        // As in the client, the worker reports to the window's thread.
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
         var form = (BaseReport)Activator.CreateInstance(report);
         form.Show();
-        Application.DoEvents();
         return form;
     }
 
