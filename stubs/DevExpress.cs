@@ -90,6 +90,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         public readonly DataGridView Grid = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, ReadOnly = true, AllowUserToAddRows = false };
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
 
+        public GridView()
+        {
+            // An empty picture cell is formatted as no image: the image cell cannot convert DBNull.
+            Grid.CellFormatting += (sender, e) => { if (e.Value == DBNull.Value && Grid.Columns[e.ColumnIndex] is DataGridViewImageColumn) { e.Value = null; e.FormattingApplied = true; } };
+        }
+
         public void Show(DataTable table)
         {
             foreach (DataColumn dataColumn in table.Columns)
@@ -100,12 +106,6 @@ namespace DevExpress.XtraGrid.Views.Grid
                 Columns.Add(new GridColumn(column, dataColumn.DataType));
             }
             Grid.DataSource = table;
-        }
-
-        public GridView()
-        {
-            // An empty picture cell shows nothing.
-            Grid.CellFormatting += (sender, e) => { if (e.Value == DBNull.Value && Grid.Columns[e.ColumnIndex] is DataGridViewImageColumn) { e.Value = null; e.FormattingApplied = true; } };
         }
     }
 
