@@ -43,13 +43,13 @@ namespace Torvoza.Example
 
             var modules = LoadModules(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Torvoza.Plugin.dll"));
             var reports = new ToolStripMenuItem("报表");
-            foreach (var module in modules.Keys)
+            foreach (var module in modules.Values)
             {
-                var moduleKey = module;
-                reports.DropDownItems.Add(modules[module].Key, null, (sender, e) =>
+                var registered = module;
+                reports.DropDownItems.Add(registered.Key, null, (sender, e) =>
                 {
-                    var report = (Form)Activator.CreateInstance(modules[moduleKey].Value);
-                    report.Text = modules[moduleKey].Key;
+                    var report = (Form)Activator.CreateInstance(registered.Value);
+                    report.Text = registered.Key;
                     report.Show();
                 });
             }
