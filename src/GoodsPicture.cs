@@ -163,9 +163,11 @@ namespace Torvoza.Plugin
         public static Dictionary<string, PictureData> GetGoodsPictureData(string goods_Name)
         {
             // A cache hit returns with no network access.
-            if (pictureCachData.ContainsKey(goods_Name))
+            Dictionary<string, PictureData> cachedData;
+            lock (pictureCachData) pictureCachData.TryGetValue(goods_Name, out cachedData);
+            if (cachedData != null)
             {
-               return pictureCachData[goods_Name];
+               return cachedData;
             }
             else
             {
@@ -191,16 +193,16 @@ namespace Torvoza.Plugin
                     isPicture.Value.Picture = new WebClient().DownloadData(isPicture.Value.Url);
                     var value = new Dictionary<string, PictureData> { { isPicture.Key, isPicture.Value } };
 
-                    if (!pictureCachData.ContainsKey(goods_Name))
+                    lock (pictureCachData)
                     {
-                        lock (pictureCachData)
+                        if (!pictureCachData.ContainsKey(goods_Name))
                         {
                             pictureCachData.Add(goods_Name, value);
                         }
+                        // Reads back the cached entry. This may be the entry another caller added
+                        // first, rather than the one just downloaded.
+                        return pictureCachData[goods_Name];
                     }
-                    // Reads back the cached entry. This may be the entry another caller added
-                    // first, rather than the one just downloaded.
-                    return pictureCachData[goods_Name];
                 }
             }
 

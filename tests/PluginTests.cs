@@ -185,6 +185,25 @@ public class PluginTests : IDisposable
     }
 
     [Fact]
+    public void TwoWorkersLookingUpOneNameAtOnceBothGetItsPicture()
+    {
+        var pictures = new byte[2][];
+        var workers = new[] { 0, 1 }.Select(n => new Thread(() =>
+        {
+            try { pictures[n] = Torvoza.Plugin.GoodsPicture.GetGoodsPictureData("衬衫", true).Picture; }
+            catch (Exception) { }
+        })).ToList();
+        // Both lookups finish their downloads while the cache is held, then both store at once.
+        lock (Torvoza.Plugin.GoodsPicture.pictureCachData)
+        {
+            workers.ForEach(worker => worker.Start());
+            Thread.Sleep(2000);
+        }
+        workers.ForEach(worker => worker.Join());
+        Assert.Equal(new[] { Shirt, Shirt }, pictures);
+    }
+
+    [Fact]
     public void NameWithNothingReachableIsNotCached()
     {
         Assert.Null(Torvoza.Plugin.GoodsPicture.GetGoodsPictureData("外套", true));
