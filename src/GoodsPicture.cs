@@ -190,7 +190,7 @@ namespace Torvoza.Plugin
                 {
                     // The picture is downloaded synchronously on the calling thread. From
                     // ShowPictureToGrid this is the worker thread.
-                    isPicture.Value.Picture = new WebClient().DownloadData(isPicture.Value.Url);
+                    using (var webClient = new WebClient()) isPicture.Value.Picture = webClient.DownloadData(isPicture.Value.Url);
                     var value = new Dictionary<string, PictureData> { { isPicture.Key, isPicture.Value } };
 
                     lock (pictureCachData)
