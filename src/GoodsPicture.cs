@@ -85,15 +85,14 @@ namespace Torvoza.Plugin
                 var i = 1;
                 // Grouping by the trimmed name means one lookup per distinct product, and the
                 // result is applied to all of that product's rows.
-                var connection = ReportClient.ReportControl.DataSource.AsEnumerable().GroupBy(x => x["货品名称"].ConvertToString().Trim());
+                var rowsByName = ReportClient.ReportControl.DataSource.AsEnumerable().GroupBy(x => x["货品名称"].ConvertToString().Trim());
 
-                foreach (var dataRows in connection)
+                foreach (var dataRows in rowsByName)
                 {
                     i += dataRows.Count();
                     // Cancellation is checked once per product, not per row.
                     if (worker.CancellationPending) return;
 
-                    var goods_Name = dataRows.Key;
                     PictureData pictureData = null;
                     try
                     {
@@ -178,20 +177,20 @@ namespace Torvoza.Plugin
                 // row per trimmed Description.
                 var reachableRows = tables.Tables[0].AsEnumerable().Where(x => !string.IsNullOrEmpty(x["URL"].ConvertToString()) && CommonService.ExistsRemoteFile(x["URL"].ConvertToString())).GroupBy(x => x["Description"].ConvertToString().Trim()).Select(x => x.FirstOrDefault()).ToList();
                 if (reachableRows.Count == 0) return null;
-                var dadd = reachableRows.CopyToDataTable();
-                if (dadd == null || dadd.Rows.Count == 0) return null;
-                var searchResult = Torvoza.Eip.Controls.GoodsPicture.ConvertToPictureData(dadd);
+                var reachableTable = reachableRows.CopyToDataTable();
+                if (reachableTable == null || reachableTable.Rows.Count == 0) return null;
+                var searchResult = Torvoza.Eip.Controls.GoodsPicture.ConvertToPictureData(reachableTable);
                 //优先查询能访问到图片地址
-                var isPicture = searchResult.FirstOrDefault(p => !string.IsNullOrEmpty(p.Value.Url) && CommonService.ExistsRemoteFile(p.Value.Url));
+                var reachablePicture = searchResult.FirstOrDefault(p => !string.IsNullOrEmpty(p.Value.Url) && CommonService.ExistsRemoteFile(p.Value.Url));
 
                 // Key is null only when no entry had a reachable URL. In that case nothing is
                 // cached and null is returned.
-                if (isPicture.Key != null)
+                if (reachablePicture.Key != null)
                 {
                     // The picture is downloaded synchronously on the calling thread. From
                     // ShowPictureToGrid this is the worker thread.
-                    using (var webClient = new WebClient()) isPicture.Value.Picture = webClient.DownloadData(isPicture.Value.Url);
-                    var value = new Dictionary<string, PictureData> { { isPicture.Key, isPicture.Value } };
+                    using (var webClient = new WebClient()) reachablePicture.Value.Picture = webClient.DownloadData(reachablePicture.Value.Url);
+                    var value = new Dictionary<string, PictureData> { { reachablePicture.Key, reachablePicture.Value } };
 
                     lock (pictureCachData)
                     {
